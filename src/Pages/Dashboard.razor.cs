@@ -4,7 +4,6 @@ using BlazorClient.Client.Services;
 using Data.Entities;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
-using Telerik.Blazor.Components.Gauge;
 
 namespace BlazorClient.Client.Pages;
 

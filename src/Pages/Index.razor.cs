@@ -10,9 +10,6 @@ using BlazorClient.Client.Services;
 using BlazorClient.Client.Shared;
 using BlazorClient.Client.Utils;
 using ClientLibrary.Application;
-using ClientLibrary.Model;
-using Data.Services;
-using Data.Services.PortfolioService;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -20,8 +17,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using SharedLibrary.Dto;
-using SharedLibrary.Models;
-using SharedLibrary.Responses;
 using Telerik.Blazor.Components;
 
 namespace BlazorClient.Client.Pages

@@ -1,4 +1,3 @@
-using SharedLibrary.Model;
 using Telerik.Blazor.Components;
 
 namespace BlazorClient.Client.Pages;

@@ -1,5 +1,4 @@
 using BlazorClient.Client.Components;
-using BlazorClient.Client.Helpers;
 using BlazorClient.Client.Models;
 using BlazorClient.Client.Services;
 using ClientLibrary.Application;
@@ -11,7 +10,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
-using SharedLibrary.Dtos;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -23,7 +21,7 @@ using Telerik.Blazor.Components;
 
 namespace BlazorClient.Client.Pages;
 
-[Authorize(Roles = $"{nameof(Constants.Roles.Admin)},{nameof(Constants.Roles.ALBEZAUser)}")]
+[Authorize(Roles = nameof(UserApplicationRole.Admin) + "," + nameof(UserApplicationRole.ALBEZAUser))]
 [Route("/test")]
 public partial class Test : ComponentBase
 {

@@ -1,4 +1,3 @@
-using BlazorClient.Client.Auth;
 using BlazorClient.Client.Components;
 using BlazorClient.Client.Services;
 using BlazorClient.Client.Shared;

@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Logging;
+using SharedLibrary.Requests;
 using Data.Entities;
 using SharedLibrary.Dto;
 using System.Net.Http.Json;

@@ -1,4 +1,3 @@
-using ClientLibrary.Models;
 using System.Net.Http.Json;
 using Data.Entities;
 using ClientLibrary.Application;
