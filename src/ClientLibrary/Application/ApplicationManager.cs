@@ -14,7 +14,7 @@ public class ApplicationManager
 {
     private const string ClientIdKey = "bxt.clientId";
 
-    public ApplicationManager(IOptions<RemoteAuthenticationOptions<OidcProviderOptions>> authenticationOptions)
+    public ApplicationManager(IOptionsSnapshot<RemoteAuthenticationOptions<OidcProviderOptions>> authenticationOptions)
     {
         OidcOpts = authenticationOptions.Value.ProviderOptions;
     }

@@ -1,0 +1,63 @@
+using System.Net;
+using System.Net.Http.Json;
+using Allegiance.Blazor.Highcharts.Services;
+using BlazorClient.Client.Services;
+using Bunit;
+using ClientLibrary.Application;
+using ClientLibrary.Configurations;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace BlazorClient.Tests;
+
+/// <summary>
+/// Answers the client's HTTP calls from routes a test sets ("GET /api/currency"), and records
+/// every request with its body. An unknown route answers 404.
+/// </summary>
+public class ServerAnswers : HttpMessageHandler
+{
+    public Dictionary<string, Func<HttpRequestMessage, object?>> Routes { get; } = new();
+    public List<(HttpRequestMessage Request, string? Body)> Requests { get; } = new();
+
+    public void Answer(string route, object? body) => Routes[route] = _ => body;
+
+    protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+    {
+        var body = request.Content is null ? null : await request.Content.ReadAsStringAsync(cancellationToken);
+        Requests.Add((request, body));
+        return Routes.TryGetValue($"{request.Method} {request.RequestUri!.AbsolutePath}", out var answer)
+            ? new HttpResponseMessage(HttpStatusCode.OK) { Content = JsonContent.Create(answer(request)) }
+            : new HttpResponseMessage(HttpStatusCode.NotFound);
+    }
+}
+
+/// <summary>
+/// A bunit context with the client's services joined as Program.cs joins them, the server's
+/// answers given by <see cref="Server"/> and the user "mario" signed in with role Admin.
+/// </summary>
+public class ClientTestContext : BunitContext
+{
+    public ServerAnswers Server { get; } = new();
+
+    public ClientTestContext()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        var auth = AddAuthorization();
+        auth.SetAuthorized("mario");
+        auth.SetRoles("Admin");
+
+        Services.AddSingleton(new AppConfiguration { ApiConfiguration = { BaseUrl = "http://localhost:5080" } });
+        Services.AddOptions<RemoteAuthenticationOptions<OidcProviderOptions>>().Configure(o => o.ProviderOptions.ClientId = "bxt-client");
+        Services.AddSingleton<PageTitleService>();
+        Services.AddScoped<ApplicationManager>();
+        Services.AddScoped<IDataService, DataService>();
+        Services.AddScoped<IUserService, UserService>();
+        Services.AddScoped<IBrokerService, BrokerService>();
+        Services.AddScoped<IChartService, ChartService>();
+        foreach (var clientName in new[] { "BXT.ServerAPI", "ALBEZA.ServerAPI" })
+        {
+            Services.AddHttpClient(clientName, client => client.BaseAddress = new Uri("http://localhost:5080"))
+                .ConfigurePrimaryHttpMessageHandler(() => Server);
+        }
+    }
+}
