@@ -78,6 +78,7 @@ public class StrategyCard : ComponentBase
 
         PositiveList = new() { Positive };
         NegativeList = new() { Negative };
+        Categories = new() { Strategy.Symbol };
         Data = new() {
             new()
             {

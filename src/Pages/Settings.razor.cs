@@ -134,9 +134,13 @@ public class Settings : ComponentBase
 
         builder.OpenComponent<TelerikCheckBox<bool>>(4);
         builder.AddComponentParameter(5, "Value", symbol.Selected);
-        // The selection only changes the in-memory symbol object; nothing here sends it back to
-        // the user service.
-        builder.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => symbol.Selected = value));
+        // The selection is saved through the user service, so a reload and the strategies page see
+        // it.
+        builder.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<bool>(this, value =>
+        {
+            symbol.Selected = value;
+            return UserService.SaveSettings(ApplicationManager.Username, _settings);
+        }));
         // The Telerik checkbox uses ValueExpression to identify the bound field, as with the
         // @bind-Value pattern it stands in for.
         builder.AddComponentParameter(7, "ValueExpression", (Expression<Func<bool>>)(() => symbol.Selected));

@@ -186,10 +186,9 @@ namespace BlazorClient.Client.Pages
             {
                 errors.Add("Size", new() { $"Maximum size is {tradeRecap.MaxSize}" });
             }
-            // The remainder is truncated to an int before the test, so only a remainder of a whole
-            // unit or more counts as off-step. With Size 2.5 and Step 1 the remainder is 0.5,
-            // which truncates to 0 and passes.
-            if ((int)(tradeRecap.Size % tradeRecap.Step) > 0)
+            // The remainder is taken in decimal arithmetic, so a step below 1 is checked exactly:
+            // with Size 2.5 and Step 1 the remainder is 0.5, which fails.
+            if (tradeRecap.Step > 0 && (decimal)tradeRecap.Size % (decimal)tradeRecap.Step != 0)
             {
                 errors.Add("Size", new() { $"Size must be a multiple of {tradeRecap.Step}" });
             }
@@ -296,8 +295,7 @@ namespace BlazorClient.Client.Pages
                         brokerAccountsDropdownData.Add(new DropdownItem { Label = account.AccountName, Value = account.AccountId });
 
                         // The account marked Preferred is preselected. If several are marked, the
-                        // last one wins. If none is marked, index 0 stays selected for the
-                        // dropdown, but selectedBrokerAccount is not set here.
+                        // last one wins. If none is marked, index 0 is selected below.
                         if (account.Preferred)
                         {
                             selectedBrokerAccountIndex = index;
@@ -312,6 +310,7 @@ namespace BlazorClient.Client.Pages
                     if (brokerAccountsDropdownData.Count > selectedBrokerAccountIndex)
                     {
                         tradeForm.BrokerAccount = brokerAccountsDropdownData[selectedBrokerAccountIndex].Value;
+                        selectedBrokerAccount = brokerAccountTable[tradeForm.BrokerAccount];
                         // Switches the broker session to the selected account before market
                         // details and leverage are fetched, so both refer to that account.
                         await BrokerService.CapitalSwitchAccount(selectedBrokerUserSettings.BrokerUsername, 
@@ -406,8 +405,7 @@ namespace BlazorClient.Client.Pages
             {
                 tradeRecap.Size -= tradeRecap.Step;
             }
-            tradeForm.Size = tradeRecap.Size;
-            Validate();
+            SizeChanged(tradeRecap.Size);
         }
 
         private void OnUserChange()
@@ -475,6 +473,10 @@ namespace BlazorClient.Client.Pages
             builder.CloseElement();
 
             BuildConfirmationCard(builder, 12);
+
+            // Runs the form model's data-annotation rules (size, margin range, terms).
+            builder.OpenComponent<DataAnnotationsValidator>(13);
+            builder.CloseComponent();
         }
 
         private void BuildOrderCard(RenderTreeBuilder builder, int sequence)

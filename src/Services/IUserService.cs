@@ -11,5 +11,6 @@ namespace BlazorClient.Client.Services
     {
         Task<SettingsDto> GetSettings(string userId);
         Task<List<BrokerUserSettings>> GetAllBrokers(string userName);
+        Task SaveSettings(string userId, SettingsDto settings);
     }
 }

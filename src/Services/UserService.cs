@@ -28,4 +28,10 @@ public class UserService : IUserService
         // The id forms the last path segment, so it must not contain a slash.
         return await _httpClient.GetFromJsonAsync<SettingsDto>("/api/user/settings/" + userId);
     }
+
+    public async Task SaveSettings(string userId, SettingsDto settings)
+    {
+        var response = await _httpClient.PutAsJsonAsync("/api/user/settings/" + userId, settings);
+        response.EnsureSuccessStatusCode();
+    }
 }

@@ -84,7 +84,7 @@ api.MapGet("/market/get-data", (string symbol, string from, string to) =>
 api.MapGet("/market/latest/{symbol}", (string symbol) => data.DailyRows(symbol).LastOrDefault());
 
 api.MapGet("/external/finmod/quote", (string symbol) =>
-    data.Quotes.TryGetValue(symbol, out var price) ? Results.Json(new FinModQuoteDto { Price = price }) : Results.Json<FinModQuoteDto?>(null));
+    data.Quotes.TryGetValue(symbol, out var price) ? Results.Json(new FinModQuoteDto { Price = price }) : Results.Text("null", "application/json"));
 
 api.MapGet("/sentiment", (string symbol) => data.Sentiments.Where(s => s.Symbol == symbol).MaxBy(s => s.Day));
 
@@ -106,7 +106,6 @@ api.MapGet("/trade/recap/{user}", (string user) =>
         Id = t.Id,
         Symbol = t.Symbol,
         StrategyName = t.StrategyName,
-        MarketPrice = data.DailyRows(t.Symbol).LastOrDefault()?.Close ?? 0,
         Volume = t.Volume,
         CTV = t.CTV,
         MaxDrawdown = t.MaxDrawdown,

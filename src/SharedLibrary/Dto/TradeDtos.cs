@@ -55,7 +55,6 @@ public class TradeRecapDto
     public int Id { get; set; }
     public string Symbol { get; set; } = string.Empty;
     public string StrategyName { get; set; } = string.Empty;
-    public double MarketPrice { get; set; }
     public double Volume { get; set; }
     public double CTV { get; set; }
     public double MaxDrawdown { get; set; }
