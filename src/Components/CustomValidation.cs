@@ -20,9 +20,8 @@ public class CustomValidation : ComponentBase
             throw new InvalidOperationException($"{nameof(CustomValidation)} requires a cascading parameter of type {nameof(EditContext)}.");
         }
 
+        // The page clears its messages itself (ClearErrors) before it shows new ones.
         messageStore = new(CurrentEditContext);
-        CurrentEditContext.OnValidationRequested += (s, e) => messageStore?.Clear();
-        CurrentEditContext.OnFieldChanged += (s, e) => messageStore?.Clear(e.FieldIdentifier);
     }
 
     public void DisplayErrors(Dictionary<string, List<string>> errors)

@@ -187,10 +187,11 @@ namespace BlazorClient.Client.Pages
                 errors.Add("Size", new() { $"Maximum size is {tradeRecap.MaxSize}" });
             }
             // The remainder is taken in decimal arithmetic, so a step below 1 is checked exactly:
-            // with Size 2.5 and Step 1 the remainder is 0.5, which fails.
+            // with Size 2.5 and Step 1 the remainder is 0.5, which fails. A minimum or maximum
+            // message already shown for Size is kept.
             if (tradeRecap.Step > 0 && (decimal)tradeRecap.Size % (decimal)tradeRecap.Step != 0)
             {
-                errors.Add("Size", new() { $"Size must be a multiple of {tradeRecap.Step}" });
+                errors.TryAdd("Size", new() { $"Size must be a multiple of {tradeRecap.Step}" });
             }
             if (errors.Count != 0)
             {

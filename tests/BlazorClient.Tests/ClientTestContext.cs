@@ -1,8 +1,10 @@
+using System.Globalization;
 using System.Net;
 using System.Net.Http.Json;
 using Allegiance.Blazor.Highcharts.Services;
 using BlazorClient.Client.Services;
 using Bunit;
+using Bunit.TestDoubles;
 using ClientLibrary.Application;
 using ClientLibrary.Configurations;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
@@ -21,6 +23,11 @@ public class ServerAnswers : HttpMessageHandler
 
     public void Answer(string route, object? body) => Routes[route] = _ => body;
 
+    public string? BodyOf(string route) => Requests.LastOrDefault(r => $"{r.Request.Method} {r.Request.RequestUri!.AbsolutePath}" == route).Body;
+
+    public static string Query(HttpRequestMessage request, string name) =>
+        System.Web.HttpUtility.ParseQueryString(request.RequestUri!.Query)[name] ?? string.Empty;
+
     protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
     {
         var body = request.Content is null ? null : await request.Content.ReadAsStringAsync(cancellationToken);
@@ -38,13 +45,15 @@ public class ServerAnswers : HttpMessageHandler
 public class ClientTestContext : BunitContext
 {
     public ServerAnswers Server { get; } = new();
+    public BunitAuthorizationContext Auth { get; }
 
     public ClientTestContext()
     {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("en-US");
         JSInterop.Mode = JSRuntimeMode.Loose;
-        var auth = AddAuthorization();
-        auth.SetAuthorized("mario");
-        auth.SetRoles("Admin");
+        Auth = AddAuthorization();
+        Auth.SetAuthorized("mario");
+        Auth.SetRoles("Admin");
 
         Services.AddSingleton(new AppConfiguration { ApiConfiguration = { BaseUrl = "http://localhost:5080" } });
         Services.AddOptions<RemoteAuthenticationOptions<OidcProviderOptions>>().Configure(o => o.ProviderOptions.ClientId = "bxt-client");
