@@ -5,6 +5,7 @@ using ClientLibrary.Application;
 using ClientLibrary.Configurations;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using SharedLibrary.Dto;
@@ -16,6 +17,8 @@ namespace BlazorClient.Client.Pages;
 [Route("/settings")]
 public class Settings : ComponentBase
 {
+    [CascadingParameter] private Task<AuthenticationState> AuthenticationStateTask { get; set; } = null!;
+
     /*
      * INJECTED
      */
@@ -49,6 +52,7 @@ public class Settings : ComponentBase
         {
             // Settings load after the first render so the loading indicator is already on screen;
             // until this completes _settings is null and must not be read.
+            await ApplicationManager.SetUserAsync(AuthenticationStateTask);
             _settings = await UserService.GetSettings(ApplicationManager.Username);
             _isLoading = false;
             // A completion in OnAfterRenderAsync does not re-render on its own, so without this

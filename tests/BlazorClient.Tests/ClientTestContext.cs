@@ -30,6 +30,7 @@ public class ServerAnswers : HttpMessageHandler
 
     protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
     {
+        await Task.Yield(); // answers come later, as over a network
         var body = request.Content is null ? null : await request.Content.ReadAsStringAsync(cancellationToken);
         Requests.Add((request, body));
         return Routes.TryGetValue($"{request.Method} {request.RequestUri!.AbsolutePath}", out var answer)
@@ -40,20 +41,25 @@ public class ServerAnswers : HttpMessageHandler
 
 /// <summary>
 /// A bunit context with the client's services joined as Program.cs joins them, the server's
-/// answers given by <see cref="Server"/> and the user "mario" signed in with role Admin.
+/// answers given by <see cref="Server"/> and, unless told otherwise, the user "mario" signed in
+/// with role Admin.
 /// </summary>
 public class ClientTestContext : BunitContext
 {
     public ServerAnswers Server { get; } = new();
     public BunitAuthorizationContext Auth { get; }
 
-    public ClientTestContext()
+    public ClientTestContext(bool signedIn = true)
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
         Auth = AddAuthorization();
-        Auth.SetAuthorized("mario");
-        Auth.SetRoles("Admin");
+        if (signedIn)
+        {
+            Auth.SetAuthorized("mario");
+            Auth.SetRoles("Admin");
+        }
 
         Services.AddSingleton(new AppConfiguration { ApiConfiguration = { BaseUrl = "http://localhost:5080" } });
         Services.AddOptions<RemoteAuthenticationOptions<OidcProviderOptions>>().Configure(o => o.ProviderOptions.ClientId = "bxt-client");

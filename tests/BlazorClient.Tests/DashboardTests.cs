@@ -35,8 +35,11 @@ public class DashboardTests
         Assert.Contains("Ciao <strong>mario</strong>", cut.Markup);
         Assert.Equal("4", cut.FindAll(".display-2")[1].TextContent);
         Assert.Equal("2", ServerAnswers.Query(context.Server.Requests[^1].Request, "strategyType"));
-        Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "listCookies");
-        Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart" && i.Arguments[0]!.Equals("container_Chart3Day"));
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "listCookies");
+            Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart" && i.Arguments[0]!.Equals("container_Chart3Day"));
+        });
 
         cut.FindAll("li.k-item")[0].Click();
 

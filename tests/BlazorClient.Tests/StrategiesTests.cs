@@ -39,8 +39,8 @@ public class StrategiesTests
         Assert.Equal(new[] { "SPX", "AAPL" }, cut.FindAll(".card.p-4 h2").Select(h => h.TextContent));
         Assert.Contains("2.50%", cut.Markup);
         // Three-day cards read the 1-day news: 4 negative against 12 positive gives 0.8.
-        Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart"
-            && i.Arguments[0]!.Equals("container_Gauge_SPX_2") && ((string)i.Arguments[1]!).Contains("\"data\":[0.8]"));
+        cut.WaitForAssertion(() => Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart"
+            && i.Arguments[0]!.Equals("container_Gauge_SPX_2") && ((string)i.Arguments[1]!).Contains("\"data\":[0.8]")));
         Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart"
             && i.Arguments[0]!.Equals("container_Bar_SPX_2") && ((string)i.Arguments[1]!).Contains("\"categories\":[\"SPX\"]"));
 
@@ -50,8 +50,8 @@ public class StrategiesTests
 
         cut.FindAll("li.k-item")[2].Click();
         // Weekly cards read the 7-day news: 30 negative against 10 positive gives 0.2.
-        Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart"
-            && i.Arguments[0]!.Equals("container_Gauge_SPX_1") && ((string)i.Arguments[1]!).Contains("\"data\":[0.2]"));
+        cut.WaitForAssertion(() => Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart"
+            && i.Arguments[0]!.Equals("container_Gauge_SPX_1") && ((string)i.Arguments[1]!).Contains("\"data\":[0.2]")));
         cut.Find(".card.p-4 button").Click();
 
         Assert.Equal("http://localhost/trade?Symbol=SPX&Date=20261201&Strategytype=1", context.Services.GetRequiredService<NavigationManager>().Uri);
