@@ -10,7 +10,7 @@ namespace BlazorClient.Tests;
 public class ChartPageTests
 {
     [Fact]
-    public void Simulation_builds_the_strategy_and_market_series()
+    public async Task Simulation_builds_the_strategy_and_market_series()
     {
         using var context = new ClientTestContext();
         context.Server.Answer("GET /api/symbol/get-symbol-to-load", new List<Symbol> { new() { Title = "SPX", ExtendedTitle = "S&P 500 Index" }, new() { Title = "AAPL", ExtendedTitle = "Apple Inc." } });
@@ -30,7 +30,7 @@ public class ChartPageTests
         var cut = context.Render<Simulation>();
         cut.WaitForAssertion(() => Assert.Contains("Apple Inc.", cut.Markup));
 
-        cut.Find("button:contains('Load Data')").Click();
+        await cut.InvokeAsync(() => cut.Find("button:contains('Load Data')").Click());
 
         cut.WaitForAssertion(() => Assert.Equal(2, context.JSInterop.Invocations.Count(i => i.Identifier == "highchartsInterop.setSeriesData")));
         Assert.Contains("symbol=SPX&simId=Sim&strategyType=2&fromDate=20240401", context.Server.Requests.Single(r => r.Request.RequestUri!.AbsolutePath.EndsWith("get-sim-trades")).Request.RequestUri!.Query);
@@ -42,7 +42,7 @@ public class ChartPageTests
     }
 
     [Fact]
-    public void Test_page_heads_the_day_with_open_close_high_and_low()
+    public async Task Test_page_heads_the_day_with_open_close_high_and_low()
     {
         using var context = new ClientTestContext();
         var start = new DateTime(2023, 4, 5, 9, 30, 0);
@@ -61,7 +61,7 @@ public class ChartPageTests
         Assert.Equal(3, cut.FindAll(".k-candle").Count);
         Assert.StartsWith("ClientId:mario@localhost", cut.Find("p").TextContent);
 
-        cut.FindAll(".k-candle")[1].Click();
+        await cut.InvokeAsync(() => cut.FindAll(".k-candle")[1].Click());
         Assert.Contains("High:$106.00", cut.Find(".k-chart-tooltip").TextContent);
     }
 }

@@ -26,7 +26,7 @@ public class DashboardTests
         ServerAnswers.Query(context.Server.Requests.Last(r => r.Request.RequestUri!.AbsolutePath.EndsWith("highcharts")).Request, "day");
 
     [Fact]
-    public void Dashboard_greets_the_user_and_loads_the_chart_of_the_selected_tab()
+    public async Task Dashboard_greets_the_user_and_loads_the_chart_of_the_selected_tab()
     {
         using var context = Dashboard();
         var cut = context.Render<Index>();
@@ -41,7 +41,7 @@ public class DashboardTests
             Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart" && i.Arguments[0]!.Equals("container_Chart3Day"));
         });
 
-        cut.FindAll("li.k-item")[0].Click();
+        await cut.InvokeAsync(() => cut.FindAll("li.k-item")[0].Click());
 
         cut.WaitForAssertion(() => Assert.Equal("2", cut.FindAll(".display-2")[1].TextContent));
         Assert.Equal("0", ServerAnswers.Query(context.Server.Requests[^1].Request, "strategyType"));
@@ -49,7 +49,7 @@ public class DashboardTests
     }
 
     [Fact]
-    public void Month_buttons_cross_the_year_and_stop_at_the_current_month()
+    public async Task Month_buttons_cross_the_year_and_stop_at_the_current_month()
     {
         using var context = Dashboard();
         var cut = context.Render<Index>();
@@ -60,7 +60,7 @@ public class DashboardTests
         for (var i = 0; i < now.Month; i++)
         {
             var requests = context.Server.Requests.Count;
-            cut.FindAll(".k-tabstrip-content button")[0].Click();
+            await cut.InvokeAsync(() => cut.FindAll(".k-tabstrip-content button")[0].Click());
             cut.WaitForAssertion(() => Assert.True(context.Server.Requests.Count > requests && cut.FindAll(".k-tabstrip-content").Count == 1));
         }
 
@@ -71,7 +71,7 @@ public class DashboardTests
         for (var i = 0; i < now.Month; i++)
         {
             var requests = context.Server.Requests.Count;
-            cut.FindAll(".k-tabstrip-content button")[3].Click();
+            await cut.InvokeAsync(() => cut.FindAll(".k-tabstrip-content button")[3].Click());
             cut.WaitForAssertion(() => Assert.True(context.Server.Requests.Count > requests && cut.FindAll(".k-tabstrip-content").Count == 1));
         }
 

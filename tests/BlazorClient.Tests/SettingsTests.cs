@@ -9,7 +9,7 @@ namespace BlazorClient.Tests;
 public class SettingsTests
 {
     [Fact]
-    public void Settings_show_prices_and_save_a_ticked_symbol()
+    public async Task Settings_show_prices_and_save_a_ticked_symbol()
     {
         using var context = new ClientTestContext();
         context.Server.Answer("GET /api/user/settings/mario", new SettingsDto
@@ -29,7 +29,7 @@ public class SettingsTests
         Assert.Contains("-1.23%", cut.Markup);
         Assert.Contains("src=\"http://localhost:5080/img/tickers/AAPL.svg\"", cut.Markup);
 
-        cut.FindAll("input[type=checkbox]")[1].Change(true);
+        await cut.InvokeAsync(() => cut.FindAll("input[type=checkbox]")[1].Change(true));
         cut.WaitForAssertion(() => Assert.NotNull(context.Server.BodyOf("PUT /api/user/settings/mario")));
 
         var saved = JsonSerializer.Deserialize<SettingsDto>(context.Server.BodyOf("PUT /api/user/settings/mario")!, JsonSerializerOptions.Web)!;

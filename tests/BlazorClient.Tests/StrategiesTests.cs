@@ -22,7 +22,7 @@ public class StrategiesTests
     };
 
     [Fact]
-    public void Brief_lists_a_card_per_strategy_of_each_tab_and_opens_the_trade_form()
+    public async Task Brief_lists_a_card_per_strategy_of_each_tab_and_opens_the_trade_form()
     {
         using var context = new ClientTestContext();
         context.Server.Routes["GET /api/strategy/get-strategies-wa"] = request => ServerAnswers.Query(request, "strategyType") switch
@@ -44,15 +44,15 @@ public class StrategiesTests
         Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart"
             && i.Arguments[0]!.Equals("container_Bar_SPX_2") && ((string)i.Arguments[1]!).Contains("\"categories\":[\"SPX\"]"));
 
-        cut.FindAll("li.k-item")[0].Click();
+        await cut.InvokeAsync(() => cut.FindAll("li.k-item")[0].Click());
         Assert.Contains("No strategies are available", cut.Markup);
         Assert.Empty(cut.FindAll(".card.p-4"));
 
-        cut.FindAll("li.k-item")[2].Click();
+        await cut.InvokeAsync(() => cut.FindAll("li.k-item")[2].Click());
         // Weekly cards read the 7-day news: 30 negative against 10 positive gives 0.2.
         cut.WaitForAssertion(() => Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "highchartsInterop.renderChart"
             && i.Arguments[0]!.Equals("container_Gauge_SPX_1") && ((string)i.Arguments[1]!).Contains("\"data\":[0.2]")));
-        cut.Find(".card.p-4 button").Click();
+        await cut.InvokeAsync(() => cut.Find(".card.p-4 button").Click());
 
         Assert.Equal("http://localhost/trade?Symbol=SPX&Date=20261201&Strategytype=1", context.Services.GetRequiredService<NavigationManager>().Uri);
     }

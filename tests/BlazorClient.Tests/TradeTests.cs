@@ -38,7 +38,7 @@ public class TradeTests
     private static string[] Messages(IRenderedComponent<Trade> cut) => cut.FindAll(".validation-message").Select(m => m.TextContent).ToArray();
 
     [Fact]
-    public void Trade_form_checks_the_size_and_terms_and_sends_the_order()
+    public async Task Trade_form_checks_the_size_and_terms_and_sends_the_order()
     {
         using var context = TradeServer();
         // The address the trading brief opens.
@@ -51,28 +51,28 @@ public class TradeTests
         Assert.Equal("25.00 €", Recap(cut, "Margin required"));
         Assert.Contains("ACC-EUR", context.Server.Requests.Single(r => r.Request.Method == HttpMethod.Put).Request.RequestUri!.Query);
 
-        cut.Find("button:has(.bi-plus-square)").Click();
+        await cut.InvokeAsync(() => cut.Find("button:has(.bi-plus-square)").Click());
         Assert.Equal("0.20000", Recap(cut, "Size"));
         Assert.Equal("1,000.00 €", Recap(cut, "Countervalue"));
         Assert.Equal(new[] { "You must accept the terms and conditions." }, Messages(cut));
 
-        var size = cut.Find("input.k-numerictextbox");
-        size.Change("0.05");
+        Task Size(string value) => cut.InvokeAsync(() => cut.Find("input.k-numerictextbox").Change(value));
+        await Size("0.05");
         Assert.Equal(new[] { "Minimum size is 0.1" }, Messages(cut));
-        size.Change("0");
+        await Size("0");
         Assert.Equal(new[] { "Minimum size is 0.1", "The size must be greater than zero." }, Messages(cut));
-        size.Change("60");
+        await Size("60");
         Assert.Equal(new[] { "Maximum size is 50" }, Messages(cut));
-        size.Change("0.25");
+        await Size("0.25");
         Assert.Equal(new[] { "Size must be a multiple of 0.1" }, Messages(cut));
-        size.Change("0.3");
+        await Size("0.3");
         Assert.Equal(new[] { "You must accept the terms and conditions." }, Messages(cut));
         Assert.True(cut.Find("button[type=submit]").HasAttribute("disabled"));
 
-        cut.Find("input[type=checkbox]").Change(true);
+        await cut.InvokeAsync(() => cut.Find("input[type=checkbox]").Change(true));
         Assert.Empty(Messages(cut));
         Assert.False(cut.Find("button[type=submit]").HasAttribute("disabled"));
-        cut.Find("form").Submit();
+        await cut.InvokeAsync(() => cut.Find("form").Submit());
 
         cut.WaitForAssertion(() => Assert.Equal("http://localhost/trade/confirm/42?symbol=€", context.Services.GetRequiredService<NavigationManager>().Uri));
         var order = JsonSerializer.Deserialize<TradeDto>(context.Server.BodyOf("POST /api/external/capital/create-trade")!, JsonSerializerOptions.Web)!;
@@ -81,7 +81,7 @@ public class TradeTests
     }
 
     [Fact]
-    public void Confirmation_shows_the_sent_trade_with_its_margin()
+    public async Task Confirmation_shows_the_sent_trade_with_its_margin()
     {
         using var context = new ClientTestContext();
         context.Server.Routes["GET /api/trade/get-by-id"] = request => new Data.Entities.Trade
@@ -95,7 +95,7 @@ public class TradeTests
         cut.WaitForAssertion(() => Assert.Contains("Your order has been submitted.", cut.Markup));
         Assert.Contains("?id=7", context.Server.Requests.Single().Request.RequestUri!.Query);
         Assert.Contains("2,000.00 $", cut.FindAll("tr").First(r => r.TextContent.Contains("Margin required")).TextContent);
-        cut.Find("button").Click();
+        await cut.InvokeAsync(() => cut.Find("button").Click());
         Assert.Equal("http://localhost/strategies", context.Services.GetRequiredService<NavigationManager>().Uri);
     }
 }
