@@ -210,7 +210,7 @@ capital.MapGet("/preferences", (string user, string password, string apikey) =>
     Login(user, password, apikey) is { } broker
         ? Results.Json(new Preferences
         {
-            Leverages = broker.Leverages.ToDictionary(l => l.Key, l => new LeverageSetting { Current = l.Value, Available = new List<int> { 1, l.Value } })
+            Leverages = broker.Leverages.ToDictionary(l => l.Key, l => new LeverageSetting { Current = l.Value })
         })
         : Results.Unauthorized());
 

@@ -55,5 +55,4 @@ public class Preferences
 public class LeverageSetting
 {
     public int Current { get; set; }
-    public List<int> Available { get; set; } = new();
 }
