@@ -5,7 +5,8 @@ window.highchartsInterop = {
         Highcharts.chart(containerId, JSON.parse(chartJson));
     },
     setSeriesData: function (containerId, index, dataJson) {
-        const chart = Highcharts.charts.find(c => c && c.renderTo && c.renderTo.id === containerId);
+        const container = document.getElementById(containerId);
+        const chart = Highcharts.charts.find(c => c && c.renderTo === container);
         if (chart && chart.series[index]) {
             chart.series[index].setData(JSON.parse(dataJson));
         }
