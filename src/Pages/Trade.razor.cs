@@ -144,6 +144,7 @@ namespace BlazorClient.Client.Pages
             // Preselects the "Base" entry. The string is formatted with the same culture and "n1"
             // format as the list values, so it matches one of the dropdown Values exactly.
             tradeForm.RiskMultiplier = maxRisk.ToString("n1", culture);
+            tradeRecap.TrailingStopLoss = double.Parse(tradeForm.RiskMultiplier, culture);
         }
 
         private void BackToStrategies()
@@ -376,7 +377,6 @@ namespace BlazorClient.Client.Pages
             tradeRecap.Currency = selectedBrokerAccount.Currency;
             currencySymbol = currencyTable[tradeRecap.Currency].CurrencySymbol;
             // Switches the broker session to the chosen account, then refreshes leverage for it.
-            // MarginRequired is not recomputed here.
             await BrokerService.CapitalSwitchAccount(selectedBrokerUserSettings.BrokerUsername, 
                 selectedBrokerUserSettings.BrokerPassword, 
                 selectedBrokerUserSettings.BrokerApiKey,                
@@ -385,16 +385,16 @@ namespace BlazorClient.Client.Pages
                 selectedBrokerUserSettings.BrokerUsername,
                 selectedBrokerUserSettings.BrokerPassword,
                 selectedBrokerUserSettings.BrokerApiKey);
+            tradeRecap.MarginRequired = tradeRecap.Ctv / tradeRecap.Leverage;
             tradeForm.MarginPercent = 100d / tradeRecap.Leverage;
             StateHasChanged();
 
         }
 
         /// <summary>
-        /// Buttons step by Step, guarded by MaxSize and MinSize. Any non-positive sign, or a
-        /// positive sign when already at the maximum, falls into the decrement branch. The guards
-        /// compare the value before stepping, so one step can pass a limit. Validate then reports
-        /// it.
+        /// Buttons step by Step, guarded by MaxSize and MinSize. A positive sign steps up, any
+        /// non-positive sign steps down, and at a limit the size stays. The guards compare the
+        /// value before stepping, so one step can pass a limit. Validate then reports it.
         /// </summary>
         private void ChangeSize(int sign)
         {
@@ -402,7 +402,7 @@ namespace BlazorClient.Client.Pages
             {
                 tradeRecap.Size += tradeRecap.Step;
             }
-            else if (tradeRecap.Size > tradeRecap.MinSize)
+            else if (sign <= 0 && tradeRecap.Size > tradeRecap.MinSize)
             {
                 tradeRecap.Size -= tradeRecap.Step;
             }
