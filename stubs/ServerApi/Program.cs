@@ -26,8 +26,7 @@ string? CurrencySymbol(string code) => data.Currencies.FirstOrDefault(c => c.Cur
 
 var api = app.MapGroup("/api");
 
-api.MapGet("/dashboard", (string username, string day, int strategyType) =>
-    Results.Json(new { closedTrades = data.ClosedTrades.Count(t => t.User == username && t.StrategyType == strategyType && t.Day[..6] == day[..6]) }));
+api.MapGet("/dashboard", () => new DashboardDto());
 
 api.MapGet("/dashboard/highcharts", (string username, string day, int strategyType) =>
 {
@@ -103,7 +102,6 @@ api.MapGet("/trade/open", (string user) =>
 api.MapGet("/trade/recap/{user}", (string user) =>
     data.Trades.Where(t => t.User == user).OrderByDescending(t => t.DateTimeSent).Select(t => new TradeRecapDto
     {
-        Id = t.Id,
         Symbol = t.Symbol,
         StrategyName = t.StrategyName,
         Volume = t.Volume,
@@ -122,7 +120,7 @@ api.MapGet("/trade/get-trade", (string user, string symbol, int strategyType, st
 
 api.MapGet("/trade/get-sim-trades", (string symbol, string simId, int strategyType, string fromDate) =>
     data.SimTrades.Where(t => t.Symbol == symbol && t.SimId == simId && t.StrategyType == strategyType && Day(t.OpenDay) >= Day(fromDate))
-        .OrderBy(t => t.OpenDay).ToList());
+        .OrderBy(t => t.OpenDay).Cast<TradeSimulation>().ToList());
 
 api.MapGet("/trade/get-by-id", (int id) => data.Trades.FirstOrDefault(t => t.Id == id) is { } trade ? Results.Json(trade) : Results.NotFound());
 
@@ -210,7 +208,9 @@ capital.MapGet("/preferences", (string user, string password, string apikey) =>
     Login(user, password, apikey) is { } broker
         ? Results.Json(new Preferences
         {
-            Leverages = broker.Leverages.ToDictionary(l => l.Key, l => new LeverageSetting { Current = l.Value })
+            // The leverages of the account the session was last switched to.
+            Leverages = broker.Leverages.GetValueOrDefault(broker.CurrentAccountId ?? "", new())
+                .ToDictionary(l => l.Key, l => new LeverageSetting { Current = l.Value })
         })
         : Results.Unauthorized());
 
@@ -226,10 +226,10 @@ capital.MapPost("/create-trade", (string user, string password, string apikey, T
 capital.MapGet("/confirms", (string user, string password, string apikey, string dealReference) =>
     Login(user, password, apikey) is null
         ? Results.Unauthorized()
-        : Results.Json(new CapitalConfirm
+        : Results.Json(new
         {
-            DealReference = dealReference,
-            DealStatus = data.Trades.Any(t => t.Id.ToString() == dealReference) ? "ACCEPTED" : "REJECTED"
+            dealReference,
+            dealStatus = data.Trades.Any(t => t.Id.ToString() == dealReference) ? "ACCEPTED" : "REJECTED"
         }));
 
 capital.MapGet("/manage-user-trades", (string user, string password, string apikey, string username) =>

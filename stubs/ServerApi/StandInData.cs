@@ -21,7 +21,7 @@ public class StandInData
     public List<DailySeries> Daily { get; set; } = new();
     public List<IntradaySeries> Intraday { get; set; } = new();
     public List<ClosedTrade> ClosedTrades { get; set; } = new();
-    public List<TradeSimulation> SimTrades { get; set; } = new();
+    public List<StoredSimTrade> SimTrades { get; set; } = new();
 
     /// <summary>
     /// Daily closes of a symbol, one a business day from the series' first day.
@@ -64,6 +64,7 @@ public class StoredStrategy
 
 public class StoredParameters : TradingModelParameters
 {
+    public string Symbol { get; set; } = string.Empty;
     public string Day { get; set; } = string.Empty;
 }
 
@@ -71,12 +72,23 @@ public class StoredBroker : BrokerUserSettings
 {
     public string User { get; set; } = string.Empty;
     public List<Account> Accounts { get; set; } = new();
-    public Dictionary<string, int> Leverages { get; set; } = new();
+    /// <summary>
+    /// Per account: the leverage of each market kind.
+    /// </summary>
+    public Dictionary<string, Dictionary<string, int>> Leverages { get; set; } = new();
     /// <summary>
     /// Per symbol: minimum size, maximum size, size step.
     /// </summary>
     public Dictionary<string, double[]> DealingRules { get; set; } = new();
     public string? CurrentAccountId { get; set; }
+}
+
+public class StoredSimTrade : TradeSimulation
+{
+    public string SimId { get; set; } = string.Empty;
+    public string Symbol { get; set; } = string.Empty;
+    public int StrategyType { get; set; }
+    public string OpenDay { get; set; } = string.Empty;
 }
 
 public class DailySeries

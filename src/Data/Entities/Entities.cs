@@ -51,17 +51,12 @@ public class Trade
 
 public class TradeSimulation
 {
-    public string SimId { get; set; } = string.Empty;
-    public string Symbol { get; set; } = string.Empty;
-    public int StrategyType { get; set; }
-    public string OpenDay { get; set; } = string.Empty;
     public string? CloseDay { get; set; }
     public double PL { get; set; }
 }
 
 public class TradingModelParameters
 {
-    public string Symbol { get; set; } = string.Empty;
     public double StopLoss { get; set; }
 }
 

@@ -32,8 +32,6 @@ public class DealingRule
 
 public class CapitalConfirm
 {
-    public string DealReference { get; set; } = string.Empty;
-    public string DealStatus { get; set; } = string.Empty;
 }
 
 /// <summary>

@@ -52,7 +52,6 @@ public class TradeDto
 /// </summary>
 public class TradeRecapDto
 {
-    public int Id { get; set; }
     public string Symbol { get; set; } = string.Empty;
     public string StrategyName { get; set; } = string.Empty;
     public double Volume { get; set; }
