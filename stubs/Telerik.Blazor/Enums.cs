@@ -4,8 +4,7 @@ namespace Telerik.Blazor
     public enum ButtonType
     {
         Submit,
-        Button,
-        Reset
+        Button
     }
 }
 
@@ -26,14 +25,11 @@ namespace Telerik.Blazor.Components
 
     public enum ChartCategoryAxisType
     {
-        Category,
         Date
     }
 
     public enum ChartCategoryAxisBaseUnit
     {
-        Minutes,
-        Hours,
-        Days
+        Minutes
     }
 }
