@@ -18,7 +18,7 @@ namespace BlazorClient.Client.Pages
 {
     [Authorize(Roles = "Admin,BXTUser")]
     [Route("/strategies")]
-    public class Strategies : ComponentBase
+    public class Strategies : ComponentBase, IDisposable
     {
         private const string BriefHeadingClass = "display-4 fw-bold ad-grad ad-grad-gb ad-display d-inline-block py-3";
 
@@ -147,6 +147,11 @@ namespace BlazorClient.Client.Pages
         private void OnUserChange()
         {
             StateHasChanged();
+        }
+
+        public void Dispose()
+        {
+            AppManager.OnUserChange -= OnUserChange;
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -23,7 +23,7 @@ namespace BlazorClient.Client.Pages;
 
 [Authorize(Roles = nameof(UserApplicationRole.Admin) + "," + nameof(UserApplicationRole.ALBEZAUser))]
 [Route("/test")]
-public partial class Test : ComponentBase
+public partial class Test : ComponentBase, IDisposable
 {
     [CascadingParameter]
     private Task<AuthenticationState>? AuthenticationStateTask { get; set; } = default!;
@@ -172,6 +172,12 @@ public partial class Test : ComponentBase
     private async void OnUserChange()
     {
         await ApplicationManager!.InitSimulation(NavManager!, JsRuntime);
+    }
+
+    public void Dispose()
+    {
+        ApplicationManager!.OnRegistered -= StateHasChanged;
+        ApplicationManager.OnUserChange -= OnUserChange;
     }
 
     private bool ChartReady { get; set; } = false;

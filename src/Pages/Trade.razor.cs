@@ -22,7 +22,7 @@ namespace BlazorClient.Client.Pages
 
     [Authorize(Roles = "Admin,BXTUser")]
     [Route("/trade")]
-    public class Trade : ComponentBase
+    public class Trade : ComponentBase, IDisposable
     {
         [CascadingParameter]
         private Task<AuthenticationState>? AuthenticationStateTask { get; set; }
@@ -348,9 +348,13 @@ namespace BlazorClient.Client.Pages
                 tradeForm.MarginPercent = 100d / tradeRecap.Leverage;
                 
                 // Takes the account currency and looks up its symbol. The lookup table is filled
-                // from GetCurrencies at start-up, so the code must be present there.
-                tradeRecap.Currency = selectedBrokerAccount.Currency;
-                currencySymbol = currencyTable[tradeRecap.Currency].CurrencySymbol;
+                // from GetCurrencies at start-up, so the code must be present there. A broker
+                // chosen before any account was loaded leaves the currency unset.
+                if (selectedBrokerAccount is not null)
+                {
+                    tradeRecap.Currency = selectedBrokerAccount.Currency;
+                    currencySymbol = currencyTable[tradeRecap.Currency].CurrencySymbol;
+                }
                 StateHasChanged();
             }
         }
@@ -412,6 +416,11 @@ namespace BlazorClient.Client.Pages
         private void OnUserChange()
         {
             StateHasChanged();
+        }
+
+        public void Dispose()
+        {
+            ApplicationManager.OnUserChange -= OnUserChange;
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -21,6 +21,7 @@ namespace BlazorClient.Client.Services
             if (brokerName == "Capital")
             {
                 var response = await _httpClient.PostAsJsonAsync($"api/external/capital/create-trade?user={Encode(username)}&password={Encode(password)}&apikey={Encode(apikey)}", trade); 
+                    response.EnsureSuccessStatusCode();
                     return await response.Content.ReadFromJsonAsync<int>();
             }
             else

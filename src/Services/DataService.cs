@@ -143,8 +143,8 @@ public class DataService : IDataService
     
     public async Task UpdateTrade(TradeDto trade)
     {
-        // The response status is not read, so a rejected update completes without raising.
-        await _httpClient.PutAsJsonAsync("/api/trade", trade);
+        var response = await _httpClient.PutAsJsonAsync("/api/trade", trade);
+        response.EnsureSuccessStatusCode();
     }
 
     public async Task<TradeDto?> GetTrade(int tradeId)

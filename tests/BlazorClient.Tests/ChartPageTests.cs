@@ -42,7 +42,7 @@ public class ChartPageTests
     }
 
     [Fact]
-    public async Task Test_page_heads_the_day_with_open_close_high_and_low()
+    public async Task Test_page_heads_the_day_with_open_close_high_and_low_and_lets_go_of_the_user_when_left()
     {
         using var context = new ClientTestContext();
         var start = new DateTime(2023, 4, 5, 9, 30, 0);
@@ -63,5 +63,12 @@ public class ChartPageTests
 
         await cut.InvokeAsync(() => cut.FindAll(".k-candle")[1].Click());
         Assert.Contains("High:$106.00", cut.Find(".k-chart-tooltip").TextContent);
+
+        // A page left behind no longer answers a user change: only the new page registers again.
+        await context.DisposeComponentsAsync();
+        context.Auth.SetAuthorized("luigi");
+        var again = context.Render<Test>();
+        again.WaitForAssertion(() => Assert.StartsWith("ClientId:luigi@localhost", again.Find("p").TextContent));
+        Assert.Equal(2, context.JSInterop.Invocations.Count(i => i.Identifier == "sessionStorage.getItem"));
     }
 }

@@ -53,7 +53,7 @@ public class RuleTests
     }
 
     [Fact]
-    public async Task GetHighchartData_turns_a_failed_request_into_an_empty_dto()
+    public async Task A_failed_request_gives_empty_charts_and_fails_a_trade_update()
     {
         using var context = new ClientTestContext();
         var dataService = context.Services.GetRequiredService<IDataService>();
@@ -64,6 +64,8 @@ public class RuleTests
         Assert.Empty(dto.SymbolList);
         Assert.Empty(dto.DayList);
         Assert.Contains(context.Server.Requests, r => r.Request.RequestUri!.Query.Contains("day=20240305&strategyType=2"));
+        // A rejected trade update is not taken as saved.
+        await Assert.ThrowsAsync<HttpRequestException>(() => dataService.UpdateTrade(new TradeDto()));
     }
 
     [Fact]

@@ -81,19 +81,22 @@ public class TradeTests
     }
 
     [Fact]
-    public async Task Trade_form_follows_the_risk_base_the_size_limit_and_the_account_leverage()
+    public async Task Trade_form_follows_the_broker_the_risk_base_the_size_limit_and_the_account_leverage()
     {
         using var context = TradeServer();
         // The session's account decides the leverage: 20 on the euro account, 10 on the dollar one.
         context.Server.Routes["GET /api/external/capital/preferences"] = _ => new Preferences { Leverages = { ["INDICES"] = new LeverageSetting { Current =
             ServerAnswers.Query(context.Server.Requests.Last(r => r.Request.Method == HttpMethod.Put).Request, "accountId") == "ACC-USD" ? 10 : 20 } } };
+        // A broker other than Capital comes first; it loads no account until Capital is chosen.
+        context.Server.Answer("GET /api/user/settings/brokers", new List<BrokerUserSettings> { new() { BrokerName = "Other" }, new() { BrokerName = "Capital", BrokerUsername = "m", BrokerPassword = "p", BrokerApiKey = "k" } });
         context.Services.GetRequiredService<NavigationManager>().NavigateTo("trade?Symbol=SPX&Date=20261201&Strategytype=2");
         var cut = context.Render<Trade>();
         cut.WaitForAssertion(() => Assert.Contains("you chose to trade", cut.Markup));
+        await cut.InvokeAsync(() => cut.FindAll("select").Single(s => s.QuerySelector("option[value=Other]") is not null).Change("Capital"));
 
         // The risk list starts on Base, StopLoss 0.02 × 100, and the recap follows it.
+        cut.WaitForAssertion(() => Assert.Equal("10.00 €", Recap(cut, "Max drawdown")));
         Assert.Equal("2.0 %", Recap(cut, "Trailing stop loss"));
-        Assert.Equal("10.00 €", Recap(cut, "Max drawdown"));
 
         await cut.InvokeAsync(() => cut.Find("input.k-numerictextbox").Change("50"));
         await cut.InvokeAsync(() => cut.Find("button:has(.bi-plus-square)").Click());
