@@ -87,7 +87,7 @@ namespace BlazorClient.Client.Components
                     PointFormat = ToolitpPointFormat,
                     FooterFormat = ToolitpFooterFormat,
                     XDateFormat = ToolitpXDateFormat,
-                    ValueDecimals = 2,
+                    ValueDecimals = ToolTipValueDecimal,
                 },
                 Legend = new Legend()
                 {

@@ -26,7 +26,7 @@ public class DataService : IDataService
     {
         // The day is sent as yyyyMMdd, so a date in March 2024 on the 5th goes out as 20240305;
         // the time of day is dropped.
-        DashboardDto? dash = await _httpClient.GetFromJsonAsync<DashboardDto>($"/api/dashboard?username={_appManager.Username}&day={date:yyyyMMdd}&strategyType={strategyType}")!;
+        DashboardDto? dash = await _httpClient.GetFromJsonAsync<DashboardDto>($"/api/dashboard?username={Uri.EscapeDataString(_appManager.Username ?? string.Empty)}&day={date:yyyyMMdd}&strategyType={strategyType}")!;
         if (dash is null)
         {
             return null;
@@ -48,7 +48,7 @@ public class DataService : IDataService
 
     public async Task<List<Data.Entities.Market>> GetMarket(string day, string symbol)
     {
-        List<Data.Entities.Market>? dash = await _httpClient.GetFromJsonAsync<List<Data.Entities.Market>>("/api/market/get-market?day=" + day + "&symbol=" + symbol);
+        List<Data.Entities.Market>? dash = await _httpClient.GetFromJsonAsync<List<Data.Entities.Market>>("/api/market/get-market?day=" + day + "&symbol=" + Uri.EscapeDataString(symbol));
         if (dash is null)
             throw new ArgumentNullException();
         return dash;
@@ -56,7 +56,7 @@ public class DataService : IDataService
     
     public async Task<StrategyDto> GetStrategy(string symbol, string date, int strategyType)
     {
-        StrategyDto? dash = await _httpClient.GetFromJsonAsync<StrategyDto>($"/api/strategy/get-single-strategy?symbol={symbol}&date={date}&strategyType={strategyType}");
+        StrategyDto? dash = await _httpClient.GetFromJsonAsync<StrategyDto>($"/api/strategy/get-single-strategy?symbol={Uri.EscapeDataString(symbol)}&date={date}&strategyType={strategyType}");
         if (dash is null)
             throw new ArgumentNullException();
         return dash;
@@ -65,7 +65,7 @@ public class DataService : IDataService
     public async Task<List<TradeDto>> GetOpenTrades(string user)
     {
         // 1. Get all open trades
-        List<TradeDto>? trades = await _httpClient.GetFromJsonAsync<List<TradeDto>>("/api/trade/open?user=" + user);
+        List<TradeDto>? trades = await _httpClient.GetFromJsonAsync<List<TradeDto>>("/api/trade/open?user=" + Uri.EscapeDataString(user));
 
         if (trades is null)
             throw new ArgumentNullException();
@@ -86,7 +86,7 @@ public class DataService : IDataService
     {
         // A null body from the quote endpoint falls back to the latest stored market row, so
         // off-market symbols still get a price from its Close.
-        FinModQuoteDto? quote = await _httpClient.GetFromJsonAsync<FinModQuoteDto>("/api/external/finmod/quote?symbol=" + symbol);
+        FinModQuoteDto? quote = await _httpClient.GetFromJsonAsync<FinModQuoteDto>("/api/external/finmod/quote?symbol=" + Uri.EscapeDataString(symbol));
 
         // Taking into account BBDD/off market quotes
         if (quote is null)
@@ -104,7 +104,7 @@ public class DataService : IDataService
     {
         // The day argument is not sent; the server picks the day, and the returned Day field
         // reflects that choice.
-        Sentiment? sentiment = await _httpClient.GetFromJsonAsync<Sentiment>("/api/sentiment?symbol=" + symbol);
+        Sentiment? sentiment = await _httpClient.GetFromJsonAsync<Sentiment>("/api/sentiment?symbol=" + Uri.EscapeDataString(symbol));
         // A null body throws here when its fields are read, since sentiment is used without a
         // check.
         return new SentimentDto
@@ -122,13 +122,13 @@ public class DataService : IDataService
 
     public async Task<List<TradeDto>> GetTrades(string user, string symbol, int strategyType, string fromDate)
     {
-        return await _httpClient.GetFromJsonAsync<List<TradeDto>>($"/api/trade/get-trade?user={user}&symbol={symbol}&strategyType={strategyType}&fromDate={fromDate}");
+        return await _httpClient.GetFromJsonAsync<List<TradeDto>>($"/api/trade/get-trade?user={Uri.EscapeDataString(user)}&symbol={Uri.EscapeDataString(symbol)}&strategyType={strategyType}&fromDate={fromDate}");
     }
 
     public async Task<List<TradeSimulation>> GetSimTrades(string symbol, int strategyType, string fromDate)
     {
         // The simulation id is fixed to Sim in the query.
-        return await _httpClient.GetFromJsonAsync<List<TradeSimulation>>($"/api/trade/get-sim-trades?symbol={symbol}&simId=Sim&strategyType={strategyType}&fromDate={fromDate}");
+        return await _httpClient.GetFromJsonAsync<List<TradeSimulation>>($"/api/trade/get-sim-trades?symbol={Uri.EscapeDataString(symbol)}&simId=Sim&strategyType={strategyType}&fromDate={fromDate}");
     }
 
     public async Task<List<Symbol>> GetSymbols()
@@ -138,7 +138,7 @@ public class DataService : IDataService
 
     public async Task<List<MarketDto>> GetMarketData(string symbol, string fromDate, string toDate)
     {
-        return await _httpClient.GetFromJsonAsync<List<MarketDto>>($"/api/market/get-data?symbol={symbol}&from={fromDate}&to={toDate}");
+        return await _httpClient.GetFromJsonAsync<List<MarketDto>>($"/api/market/get-data?symbol={Uri.EscapeDataString(symbol)}&from={fromDate}&to={toDate}");
     }
     
     public async Task UpdateTrade(TradeDto trade)
@@ -165,7 +165,7 @@ public class DataService : IDataService
         {
         // Any failure, including HTTP errors and bad JSON, yields an empty DTO rather than null or
         // an exception, so charts render blank instead of breaking the page.
-        return await _httpClient.GetFromJsonAsync<DashboardHighchartsDto>($"/api/dashboard/highcharts?username={_appManager.Username}&day={date:yyyyMMdd}&strategyType={strategyType}")!;
+        return await _httpClient.GetFromJsonAsync<DashboardHighchartsDto>($"/api/dashboard/highcharts?username={Uri.EscapeDataString(_appManager.Username ?? string.Empty)}&day={date:yyyyMMdd}&strategyType={strategyType}")!;
         }
         catch (Exception ex)
         {
@@ -175,6 +175,6 @@ public class DataService : IDataService
 
     public async Task<TradingModelParameters?> GetLastParameters(string symbol)
     {
-        return await _httpClient.GetFromJsonAsync<TradingModelParameters>($"/api/tradingmodelparameters/get-last-parameters?symbol=" + symbol);
+        return await _httpClient.GetFromJsonAsync<TradingModelParameters>($"/api/tradingmodelparameters/get-last-parameters?symbol=" + Uri.EscapeDataString(symbol));
     }
 }

@@ -19,8 +19,7 @@ public class UserService : IUserService
 
     public async Task<List<BrokerUserSettings>?> GetAllBrokers(string userName)
     {
-        // The user name is appended to the query as given, without URL encoding.
-        return await _httpClient.GetFromJsonAsync<List<BrokerUserSettings>?>($"/api/user/settings/brokers?userName=" + userName);
+        return await _httpClient.GetFromJsonAsync<List<BrokerUserSettings>?>($"/api/user/settings/brokers?userName=" + Uri.EscapeDataString(userName));
     }
 
     public async Task<SettingsDto?> GetSettings(string userId)
