@@ -109,7 +109,7 @@ namespace BlazorClient.Client.Components
                                 From = 0,
                                 To = 0.33,
                                 Color = "red",
-                                Tickness = 20,
+                                Thickness = 20,
                                 BorderWidth = 1,
                                 BorderColor = "white",
                                 
@@ -119,7 +119,7 @@ namespace BlazorClient.Client.Components
                                 From = 0.33,
                                 To = 0.66,
                                 Color = "yellow",
-                                Tickness = 20,
+                                Thickness = 20,
                                 BorderWidth = 1,
                                 BorderColor = "white",
                             },
@@ -128,7 +128,7 @@ namespace BlazorClient.Client.Components
                                 From = 0.66,
                                 To = 1,
                                 Color = "green",
-                                Tickness = 20,
+                                Thickness = 20,
                                 BorderWidth = 1,
                                 BorderColor = "white",
                             }

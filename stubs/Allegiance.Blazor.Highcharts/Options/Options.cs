@@ -1,7 +1,5 @@
 // Stand-in for the Highcharts wrapper's option classes: only the options the client sets. Each
 // property serializes under its Highcharts option name (camelCase); unset ones are left out.
-using System.Text.Json.Serialization;
-
 namespace Allegiance.Blazor.Highcharts.Options;
 
 public class Chart
@@ -70,8 +68,7 @@ public class PlotBands
     public double? From { get; set; }
     public double? To { get; set; }
     public string? Color { get; set; }
-    [JsonPropertyName("thickness")]
-    public int? Tickness { get; set; }
+    public int? Thickness { get; set; }
     public int? BorderWidth { get; set; }
     public string? BorderColor { get; set; }
 }
