@@ -13,8 +13,7 @@ namespace BlazorClient.Client.Components
         {
             Console.WriteLine("ColumnComponent.OnInitializedAsync|> ContainerName:" + ContainerName);
             
-            // Categories must be non-null; the empty list sized to Categories.Count plus Concat
-            // gives a copy of Categories typed as objects.
+            // Categories must be non-null; the axis gets a copy of it typed as objects.
             Graph = new ChartObject
             {
                 Chart =
@@ -39,7 +38,7 @@ namespace BlazorClient.Client.Components
                 },
                 XAxis =
                 {
-                    Categories = new List<object>(Categories.Count).Concat(Categories).ToList(),
+                    Categories = new List<object>(Categories),
                     GridLineWidth = 1,
                     GridLineColor = "#A0A0A0",
                     LineWidth = 1,

@@ -60,8 +60,7 @@ namespace BlazorClient.Client.Components
         }
 
         /// <summary>
-        /// Matches series by position: element i replaces the data of chart series i. Each Data
-        /// must be a List&lt;object&gt;, or the cast throws.
+        /// Matches series by position: element i replaces the data of chart series i.
         /// </summary>
         public async Task UpdateSeriesAsync(List<SeriesElement> seriesData)
         {
@@ -71,25 +70,25 @@ namespace BlazorClient.Client.Components
             {
                 Console.WriteLine(element);
 
-                await ChartObject.ChangeSeriesAtIndexAsync(JsRuntime, ContainerId, i, (List<object>)element.Data);
+                await ChartObject.ChangeSeriesAtIndexAsync(JsRuntime, ContainerId, i, element.Data);
                 i++;
             }
 
             StateHasChanged();
         }
 
-        protected override void BuildRenderTree(RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             // Until a subclass sets Initialized, nothing is emitted, so there is no element for
             // the chart to draw into.
             if (Initialized)
             {
-                __builder.OpenElement(0, "div");
-                __builder.AddAttribute(1, "id", ContainerId);
+                builder.OpenElement(0, "div");
+                builder.AddAttribute(1, "id", ContainerId);
                 // The div height in pixels, from the same Height the bar, column and gauge charts
                 // pass to the chart.
-                __builder.AddAttribute(2, "style", "height: " + Height + "px");
-                __builder.CloseElement();
+                builder.AddAttribute(2, "style", "height: " + Height + "px");
+                builder.CloseElement();
             }
         }
     }

@@ -39,7 +39,7 @@ namespace BlazorClient.Client.Components
                         Color = "white",
                     }
                 },
-                Series = this.Series!,
+                Series = Series,
                 YAxis = new List<YAxis>(1)
                 {
                     new()
@@ -130,7 +130,7 @@ namespace BlazorClient.Client.Components
             for (int i = 0; i < Series.Count; i++)
             {
                 // Clear existing data
-                ((List<object>)Series[i].Data).Clear();
+                Series[i].Data.Clear();
             }
 
             // Update each series with new data
@@ -141,7 +141,7 @@ namespace BlazorClient.Client.Components
                 // list leaves its series empty.
                 foreach (var item in data)
                 {
-                    ((List<object>)Series[seriesIndex].Data).Add(new double[] { item.Timestamp, item.Value });
+                    Series[seriesIndex].Data.Add(new double[] { item.Timestamp, item.Value });
                 }
                 // Advances once per inner list, even an empty one, so positions stay aligned with
                 // Series.

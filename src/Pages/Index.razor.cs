@@ -131,9 +131,8 @@ namespace BlazorClient.Client.Pages
                 });
                 foreach (var pl in plList)
                 {
-                    ((List<object>)seriesList[index: count].Data).Add(item: pl);
+                    seriesList[count].Data.Add(pl);
                 }
-                ;
                 count++;
             }
 
@@ -143,7 +142,7 @@ namespace BlazorClient.Client.Pages
             // dropped from the chart.
             for (int i = 0; i < DashboardHighchartsData3Day.SymbolList.Count; i++)
             {
-                Data3Day.Add(item: seriesList[index: i]);
+                Data3Day.Add(seriesList[i]);
             }
         }
 
@@ -174,16 +173,15 @@ namespace BlazorClient.Client.Pages
                 });
                 foreach (var pl in plList)
                 {
-                    ((List<object>)seriesList[index: count].Data).Add(item: pl);
+                    seriesList[count].Data.Add(pl);
                 }
-                ;
                 count++;
             }
 
             Data1Day = new();
             for (int i = 0; i < DashboardHighchartsData1Day.SymbolList.Count; i++)
             {
-                Data1Day.Add(item: seriesList[index: i]);
+                Data1Day.Add(seriesList[i]);
             }
         }
 
@@ -214,16 +212,15 @@ namespace BlazorClient.Client.Pages
                 });
                 foreach (var pl in plList)
                 {
-                    ((List<object>)seriesList[index: count].Data).Add(item: pl);
+                    seriesList[count].Data.Add(pl);
                 }
-                ;
                 count++;
             }
 
             DataWeek = new();
             for (int i = 0; i < DashboardHighchartsDataWeek.SymbolList.Count; i++)
             {
-                DataWeek.Add(item: seriesList[index: i]);
+                DataWeek.Add(seriesList[i]);
             }
         }
 
