@@ -375,16 +375,16 @@ namespace BlazorClient.Client.Pages
 
         private async void OnBrokerAccountSelected(object selection)
         {
-            string brokerAccountIndex = (string)selection;
+            string brokerAccountId = (string)selection;
             // The selection value is an AccountId, which keys brokerAccountTable.
-            selectedBrokerAccount = brokerAccountTable[brokerAccountIndex];
+            selectedBrokerAccount = brokerAccountTable[brokerAccountId];
             tradeRecap.Currency = selectedBrokerAccount.Currency;
             currencySymbol = currencyTable[tradeRecap.Currency].CurrencySymbol;
             // Switches the broker session to the chosen account, then refreshes leverage for it.
             await BrokerService.CapitalSwitchAccount(selectedBrokerUserSettings.BrokerUsername, 
                 selectedBrokerUserSettings.BrokerPassword, 
                 selectedBrokerUserSettings.BrokerApiKey,                
-                brokerAccountTable[brokerAccountIndex].AccountId);
+                brokerAccountTable[brokerAccountId].AccountId);
             tradeRecap.Leverage = await BrokerService.GetLeverage(selectedBrokerUserSettings.BrokerName, tradeRecap.Symbol,
                 selectedBrokerUserSettings.BrokerUsername,
                 selectedBrokerUserSettings.BrokerPassword,

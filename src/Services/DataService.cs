@@ -38,28 +38,28 @@ public class DataService : IDataService
     public async Task<List<StrategyBriefDto>> GetStrategies(string username, string date, int strategyType)
     {
         // Username is not part of the query; the server resolves the user from the request itself.
-        List<StrategyBriefDto>? dash = await _httpClient.GetFromJsonAsync<List<StrategyBriefDto>>($"/api/strategy/get-strategies-wa?date={date}&strategyType={strategyType}");
+        List<StrategyBriefDto>? strategies = await _httpClient.GetFromJsonAsync<List<StrategyBriefDto>>($"/api/strategy/get-strategies-wa?date={date}&strategyType={strategyType}");
         // A null body is reported as ArgumentNullException, as in the other list and single-item
         // readers below.
-        if (dash is null)
+        if (strategies is null)
             throw new ArgumentNullException();
-        return dash;
+        return strategies;
     }
 
     public async Task<List<Data.Entities.Market>> GetMarket(string day, string symbol)
     {
-        List<Data.Entities.Market>? dash = await _httpClient.GetFromJsonAsync<List<Data.Entities.Market>>("/api/market/get-market?day=" + day + "&symbol=" + Uri.EscapeDataString(symbol));
-        if (dash is null)
+        List<Data.Entities.Market>? market = await _httpClient.GetFromJsonAsync<List<Data.Entities.Market>>("/api/market/get-market?day=" + day + "&symbol=" + Uri.EscapeDataString(symbol));
+        if (market is null)
             throw new ArgumentNullException();
-        return dash;
+        return market;
     }
     
     public async Task<StrategyDto> GetStrategy(string symbol, string date, int strategyType)
     {
-        StrategyDto? dash = await _httpClient.GetFromJsonAsync<StrategyDto>($"/api/strategy/get-single-strategy?symbol={Uri.EscapeDataString(symbol)}&date={date}&strategyType={strategyType}");
-        if (dash is null)
+        StrategyDto? strategy = await _httpClient.GetFromJsonAsync<StrategyDto>($"/api/strategy/get-single-strategy?symbol={Uri.EscapeDataString(symbol)}&date={date}&strategyType={strategyType}");
+        if (strategy is null)
             throw new ArgumentNullException();
-        return dash;
+        return strategy;
     }
 
     public async Task<List<TradeDto>> GetOpenTrades(string user)
